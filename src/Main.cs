@@ -274,6 +274,10 @@ namespace Feed_Viewer
         {
             using (Options options = new Options(this, my))
                 options.ShowDialog();
+            // Options' Exit button calls Application.Exit inside the dialog's loop; Mono ends that
+            // loop alone and the program would go on without a window.
+            if (IsDisposed)
+                Environment.Exit(0);
         }
 
         void activate_Click(object sender, EventArgs e)
