@@ -103,6 +103,7 @@ namespace Feed_Viewer.Tests
 
             select(options, 0);
             click(options, "deleteButton");
+            click(options, "categoryiesButton"); // no feed is selected any more
             field<CheckedListBox>(options, "listfeeds").SetItemChecked(0, false);
             click(options, "okButton");
             waitForNews(main);
