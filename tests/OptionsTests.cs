@@ -54,6 +54,9 @@ namespace Feed_Viewer.Tests
 
             texturl.Text = url("page.html");
             click(options, "addButton");
+            // typing during the check leaves Add off: a second check can't start while one runs
+            texturl.Text = url("page.htm");
+            click(options, "addButton");
             waitFor(delegate { return boxes.Count == 1; });
             Assert.AreEqual(my.GetText(16), boxes[0]);
             Assert.AreEqual(0, list.Items.Count);
